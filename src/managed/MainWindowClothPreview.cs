@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.InteropServices;
+using System.IO;
 
 public class MainWindowClothPreview
 {
@@ -31,5 +32,31 @@ public class MainWindowClothPreview
     private void clicked( Object sender, MouseEventArgs e )
     {
 	    Module1.selectRepositoryChar(m_charUnique, m_clothUnique, true);
+    }
+
+    // Create the Preview of a cloth.
+    public unsafe void Create ( Panel parent, int charUnique, ZALLANIA.DataContainer* cloth )
+    {
+        m_charUnique = charUnique;
+        m_clothUnique = Module1.getContainerUnique ( cloth );
+        m_url = new string ( Module1.getAttribute ( cloth, "url" ) );
+        m_available = Module1.isAvailable ( cloth );
+
+        m_preview = new PictureBox ( );
+        m_preview.Size = new Size ( 100, 300 );
+        m_preview.BackColor = Color.DimGray;
+        m_preview.Visible = false;
+        String image = Module1.getRepositoryFile ( cloth, "preview" );
+        if ( File.Exists ( image ) )
+        {
+            m_preview.Image = Image.FromFile ( image );
+            String overlay = new string ( Module1.bby ( ) ) + "\\overlay100x300.png";
+            if ( m_available == false && File.Exists ( overlay ) )
+            {
+                Graphics.FromImage ( m_preview.Image ).DrawImage ( Image.FromFile ( overlay ), 0, 0 );
+            }
+        }
+        m_preview.MouseClick += new MouseEventHandler ( clicked );
+        parent.Controls.Add ( m_preview );
     }
 }

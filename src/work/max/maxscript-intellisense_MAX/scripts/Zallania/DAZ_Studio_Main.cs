@@ -83,6 +83,29 @@ public class MainWindowSelectionInfo
         m_label.Anchor = ((System.Windows.Forms.AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
         parent.Controls.Add(m_label);
     }
+
+    // Show the selection.
+    unsafe public void UpdateInfo()
+    {
+        ZALLANIA.CharacterData* character = Module1.bcu();
+        if (character == null)
+        {
+            m_label.Text = "No character chosen";
+            return;
+        }
+
+        String assets = "";
+        ZALLANIA.DataContainer* asset;
+        for (int i = 0; (asset = Module1.getSelectedAsset(i)) != null; i++)
+        {
+            assets += (i > 0 ? ", " : "") + new string(Module1.getAttribute(asset, "name"));
+        }
+        m_label.Text = "Character: " + new string(Module1.getAttribute(&character->data, "name"))
+            + ", Cloth: " + new string(Module1.getCharacterClothName()) + " (" + new string(Module1.getClothMaterialName()) + ")"
+            + ", Skin: " + new string(Module1.getCharacterSkinName())
+            + ", Pose: " + new string(Module1.getCharacterPoseName())
+            + "\r\nAssets: " + assets;
+    }
 }
 
 
@@ -408,9 +431,9 @@ namespace cliext
         	return (0 <= _Bias && _Bias <= _Mycont.Count);}
 
         
-        public void        at(  ref bz _Val,  int _Bias)
+        public void        at(  ref ListIterator _Val,  int _Bias)
         	{	// get iterator for _Bias
-        	_Val = new bz(this, _Bias);}
+        	_Val = new ListIterator(this, _Bias);}
 
 		       
         public object        at_val( int _Pos)
@@ -959,6 +982,14 @@ public abstract class MainWindowGeneralPage
                 form.ActiveControl = GetFirstControl();
             }
         }
+    }
+
+    // Make a general element.
+    public void MakeGeneralElement(String preview, String name, int unique, bool available, String url)
+    {
+        MainWindowGeneralElement cb = new MainWindowGeneralElement();
+        cb.Create(m_page, unique, 0, 0, preview, name, this, available, url);
+        m_elements.Add(cb);
     }
 }
 
