@@ -49,11 +49,11 @@ public class MainWindowClothPreview
         String image = Module1.getRepositoryFile ( cloth, "preview" );
         if ( File.Exists ( image ) )
         {
-            m_preview.Image = Image.FromFile ( image );
+            m_preview.Image = Image.FromStream ( File.OpenRead ( image ) );
             String overlay = new string ( Module1.bby ( ) ) + "\\overlay100x300.png";
             if ( m_available == false && File.Exists ( overlay ) )
             {
-                Graphics.FromImage ( m_preview.Image ).DrawImage ( Image.FromFile ( overlay ), 0, 0 );
+                Graphics.FromImage ( m_preview.Image ).DrawImage ( Image.FromStream ( File.OpenRead ( overlay ) ), 0, 0 );
             }
         }
         m_preview.MouseClick += new MouseEventHandler ( clicked );

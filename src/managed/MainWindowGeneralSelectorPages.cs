@@ -6,17 +6,24 @@ public partial class MainWindowGeneralSelector
     // Rebuild page 0: the poses of the current character.
     public unsafe void RebuildPoses ( int formWidth )
     {
+        // The old page 0 stays until the new one stands beside it.
+        while ( m_control.TabPages.Count > 1 )
+        {
+            m_control.TabPages.RemoveAt ( 1 );
+        }
         m_pages.Clear ( );
-        m_control.TabPages.Clear ( );
 
         var character = Module1.bcu ( );
         posesTab = new MainWindowPosesTab ( );
+        AddPage ( posesTab, 100, 300, character == null ? "" : GroupName ( character, ZALLANIA.CharacterData.CONTAINER.CONT_POSE ), formWidth );
+        if ( m_control.TabPages.Count > 1 )
+        {
+            m_control.TabPages.RemoveAt ( 0 );
+        }
         if ( character == null )
         {
-            AddPage ( posesTab, 100, 300, "", formWidth );
             return;
         }
-        AddPage ( posesTab, 100, 300, GroupName ( character, ZALLANIA.CharacterData.CONTAINER.CONT_POSE ), formWidth );
         MakeElements ( posesTab.MakeElement, Module1.getRepositoryBaseElement ( character, ZALLANIA.CharacterData.CONTAINER.CONT_POSE, 0 ), null );
         posesTab.SetWidth ( formWidth );
         posesTab.ShowElements ( );
