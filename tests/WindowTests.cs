@@ -22,7 +22,8 @@ public class WindowTests
         Assert.Equal( new[] { "Wool" }, All< CheckBox >( Page( "Cloth" ) ).Select( box => box.Text ) );
         Assert.StartsWith( "Character: Anna, Cloth: Coat", Info );
 
-        // The cloth selector: a preview a cloth; clicking one selects that cloth.
+        // The cloth selector: a preview a cloth; clicking one selects that cloth, also from a later tab.
+        All< TabControl >( Window ).First( ).SelectedIndex = 2;
         PictureBox[] previews = All< PictureBox >( All< Panel >( Window ).First( panel => !( panel is TabPage ) ) ).ToArray( );
         Assert.Equal( 2, previews.Length );
         Invoke( previews[ 0 ], "OnMouseClick", new MouseEventArgs( MouseButtons.Left, 1, 0, 0, 0 ) );

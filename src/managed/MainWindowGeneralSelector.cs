@@ -187,7 +187,7 @@ public partial class MainWindowGeneralSelector
     // Select TabControl.
     private void SelectTabControl( object sender, TabControlEventArgs e )
     {
-        if (m_pages.Count == 0 || e.TabPageIndex == -1)
+        if (e.TabPageIndex >= m_pages.Count || e.TabPageIndex == -1)
         {
             return;
         }
