@@ -159,7 +159,7 @@ public static unsafe partial class Module1
     }
 
     // A record of the current character, or a global asset, by its unique.
-    public static ZALLANIA.DataContainer* getContainer ( int unique )
+    private static ZALLANIA.DataContainer* getContainer ( int unique )
     {
         var character = bcu ( );
         var container = character == null ? null : findUnique ( character->groups, unique );
