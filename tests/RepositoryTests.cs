@@ -84,23 +84,23 @@ public unsafe class RepositoryTests
         int sun = Module1.getContainerUnique( Module1.getGlobalAsset( 0 ) );
 
         // Without multiple, one an category; with multiple, more.
-        Module1.bdd( longHair, false );
-        Module1.bdd( shortHair, false );
-        Module1.bdd( cap, true );
-        Module1.bdd( sun, true );
-        Assert.Equal( new[] { false, true, true, true }, new[] { longHair, shortHair, cap, sun }.Select( Module1.bcz ) );
-        Module1.bdd( longHair, false );
-        Assert.Equal( new[] { true, false, true, true }, new[] { longHair, shortHair, cap, sun }.Select( Module1.bcz ) );
+        Module1.selectAsset( longHair, false );
+        Module1.selectAsset( shortHair, false );
+        Module1.selectAsset( cap, true );
+        Module1.selectAsset( sun, true );
+        Assert.Equal( new[] { false, true, true, true }, new[] { longHair, shortHair, cap, sun }.Select( Module1.isAssetSelected ) );
+        Module1.selectAsset( longHair, false );
+        Assert.Equal( new[] { true, false, true, true }, new[] { longHair, shortHair, cap, sun }.Select( Module1.isAssetSelected ) );
 
         // The same character, another cloth: only cloth and material change.
         Module1.selectRepositoryChar( Module1.getContainerUnique( &anna->data ), Unique( anna, ZALLANIA.CharacterData.CONTAINER.CONT_CLOTH, 1 ), false );
         Assert.Equal( "Coat||Standing|Tan", Selection( ) );
-        Assert.True( Module1.bcz( cap ) );
+        Assert.True( Module1.isAssetSelected( cap ) );
 
         // Another character: all is reset.
         Module1.selectRepositoryChar( Module1.getContainerUnique( &anna->next->data ), Unique( anna->next, ZALLANIA.CharacterData.CONTAINER.CONT_CLOTH, 0 ), false );
         Assert.Equal( "Suit|||", Selection( ) );
-        Assert.False( Module1.bcz( cap ) );
+        Assert.False( Module1.isAssetSelected( cap ) );
     }
 
     static int Unique ( ZALLANIA.CharacterData* character, ZALLANIA.CharacterData.CONTAINER type, int id )

@@ -50,7 +50,7 @@ public class MainWindowClothPreview
         if ( File.Exists ( image ) )
         {
             m_preview.Image = Image.FromStream ( File.OpenRead ( image ) );
-            String overlay = new string ( Module1.bby ( ) ) + "\\overlay100x300.png";
+            String overlay = new string ( Module1.getPluginFolder ( ) ) + "\\overlay100x300.png";
             if ( m_available == false && File.Exists ( overlay ) )
             {
                 Graphics.FromImage ( m_preview.Image ).DrawImage ( Image.FromStream ( File.OpenRead ( overlay ) ), 0, 0 );

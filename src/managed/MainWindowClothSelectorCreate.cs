@@ -16,7 +16,7 @@ public partial class MainWindowClothSelector
 
         // Previews.
         m_elements.Clear ( );
-        var character = Module1.bcu ( );
+        var character = Module1.getCurrentCharacter ( );
         if ( character != null )
         {
             var cloth = Module1.getRepositoryBaseElement ( character, ZALLANIA.CharacterData.CONTAINER.CONT_CLOTH, 0 );

@@ -13,7 +13,7 @@ public partial class MainWindowGeneralSelector
         }
         m_pages.Clear ( );
 
-        var character = Module1.bcu ( );
+        var character = Module1.getCurrentCharacter ( );
         posesTab = new MainWindowPosesTab ( );
         AddPage ( posesTab, 100, 300, character == null ? "" : GroupName ( character, ZALLANIA.CharacterData.CONTAINER.CONT_POSE ), formWidth );
         if ( m_control.TabPages.Count > 1 )

@@ -50,7 +50,7 @@ public static unsafe partial class Module1
     }
 
     // Plug-in Folder.
-    public static char* bby ( )
+    public static char* getPluginFolder ( )
     {
         return s_pluginFolder;
     }

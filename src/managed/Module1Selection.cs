@@ -48,7 +48,7 @@ public static unsafe partial class Module1
     }
 
     // The current character.
-    public static ZALLANIA.CharacterData* bcu ( )
+    public static ZALLANIA.CharacterData* getCurrentCharacter ( )
     {
         return getCharacter ( s_characterUnique );
     }
@@ -90,13 +90,13 @@ public static unsafe partial class Module1
     }
 
     // Is the asset selected.
-    public static bool bcz ( int unique )
+    public static bool isAssetSelected ( int unique )
     {
         return s_assets.Contains ( unique );
     }
 
     // Select an asset; unless multiple, alone in its category.
-    public static void bdd ( int unique, bool multiple )
+    public static void selectAsset ( int unique, bool multiple )
     {
         if ( multiple == false )
         {
@@ -161,7 +161,7 @@ public static unsafe partial class Module1
     // A record of the current character, or a global asset, by its unique.
     private static ZALLANIA.DataContainer* getContainer ( int unique )
     {
-        var character = bcu ( );
+        var character = getCurrentCharacter ( );
         var container = character == null ? null : findUnique ( character->groups, unique );
         return container != null ? container : findUnique ( s_globalAssets, unique );
     }
@@ -180,9 +180,9 @@ public static unsafe partial class Module1
     }
 
     // Create: hand 3ds Max the files of the selection.
-    public static void bdr ( )
+    public static void placeCharacter ( )
     {
-        var character = bcu ( );
+        var character = getCurrentCharacter ( );
         if ( character == null )
         {
             return;

@@ -78,14 +78,14 @@ public partial class MainWindowGenericTab
 {
     override public void SelectedElement(int unique)
     {
-        Module1.bdd(unique, m_multiple);
+        Module1.selectAsset(unique, m_multiple);
         UpdateSelection();
     }
 
     // A required category keeps one element at least.
     override public void UnselectElement(int unique)
     {
-        if (m_required && m_elements.Exists(element => element.GetUnique() != unique && Module1.bcz(element.GetUnique())) == false)
+        if (m_required && m_elements.Exists(element => element.GetUnique() != unique && Module1.isAssetSelected(element.GetUnique())) == false)
         {
             SelectElement(unique);
         }

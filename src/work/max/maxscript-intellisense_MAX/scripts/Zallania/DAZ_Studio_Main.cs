@@ -87,7 +87,7 @@ public class MainWindowSelectionInfo
     // Show the selection.
     unsafe public void UpdateInfo()
     {
-        ZALLANIA.CharacterData* character = Module1.bcu();
+        ZALLANIA.CharacterData* character = Module1.getCurrentCharacter();
         if (character == null)
         {
             m_label.Text = "No character chosen";
@@ -130,7 +130,7 @@ public class MainWindowPlacementWidget
     }
     unsafe public void Update()
     {
-        if (Module1.bcu() != null)
+        if (Module1.getCurrentCharacter() != null)
         {
             m_button.Visible = true;
         }
@@ -142,7 +142,7 @@ public class MainWindowPlacementWidget
 
     private void clicked(Object sender, EventArgs e)
     {
-        Module1.bdr();
+        Module1.placeCharacter();
     }
 }
 
@@ -809,7 +809,7 @@ public partial class MainWindowGeneralElement : MainWindowElementBase
             {
                 Graphics   g = Graphics.FromImage(image);
 
-                String overlayimg = new string(Module1.bby());
+                String overlayimg = new string(Module1.getPluginFolder());
                 overlayimg = overlayimg + "\\overlay100x300.png";
 
                 if (System.IO.File.Exists(overlayimg))
@@ -961,7 +961,7 @@ public abstract class MainWindowGeneralPage
             MainWindowElementBase element = m_elements[j];
             unique = element.GetUnique();
 
-            if (Module1.bcz(unique) == true)
+            if (Module1.isAssetSelected(unique) == true)
             {
                 element.SetSelected(true);
             }
@@ -1037,7 +1037,7 @@ public partial class MainWindowPosesElement : MainWindowElementBase
             {
                 Graphics g = Graphics.FromImage(image);
 
-                String overlayimg = new string(Module1.bby());
+                String overlayimg = new string(Module1.getPluginFolder());
                 overlayimg = overlayimg + "\\overlay100x300.png";
                 
                 if (System.IO.File.Exists(overlayimg))
@@ -1116,7 +1116,7 @@ public partial class MainWindowGenericTab : MainWindowGeneralPage
         {
             if (m_required == true)
             {
-                Module1.bdd(unique, false);
+                Module1.selectAsset(unique, false);
                 cb.SetSelected(true);
             }
         }
