@@ -21,7 +21,7 @@ public static unsafe partial class Module1
 
     static Module1 ( )
     {
-        b.ModuleUninitializer._ModuleUninitializer.AddHandler ( new EventHandler ( CleanUp ) );
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler ( new EventHandler ( CleanUp ) );
     }
 
     // Free the native memory at exit.
