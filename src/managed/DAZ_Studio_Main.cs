@@ -29,8 +29,7 @@ public class DebugWindowClass : MaxCustomControls.MaxForm
             m_textBox = new TextBox();
             m_textBox.Width = 385;
             m_textBox.Height = 765;
-            System.Drawing.Point location = new System.Drawing.Point(0, 0);
-            m_textBox.Location = location;
+            m_textBox.Location = new System.Drawing.Point(0, 0);
             m_textBox.Multiline = true;
             m_textBox.ReadOnly = true;
             m_textBox.ScrollBars = ScrollBars.Both;
@@ -53,8 +52,7 @@ public class DebugWindowClass : MaxCustomControls.MaxForm
 
     unsafe public void AddText(char* message)
     {
-        string managedMsg = new string(message);
-        m_textBox.AppendText(managedMsg);
+        m_textBox.AppendText(new string(message));
         m_textBox.AppendText("\r\n");
     }
 
@@ -71,16 +69,12 @@ public class MainWindowSelectionInfo
         m_label = new Label();
         m_label.Width = 600;
         m_label.Height = 50;
-        Color backgroundColor = Color.FromArgb(68, 68, 68);
-        m_label.BackColor = backgroundColor;
-        Color fg = Color.White;
-        m_label.ForeColor = fg;
-        System.Drawing.Point location = new System.Drawing.Point(185, 37);
-        m_label.Location = location;
+        m_label.BackColor = Color.FromArgb(68, 68, 68);
+        m_label.ForeColor = Color.White;
+        m_label.Location = new System.Drawing.Point(185, 37);
         m_label.Text = "xxx";
-        Padding p = new Padding(4, 4, 4, 4);
-        m_label.Padding = p;
-        m_label.Anchor = ((System.Windows.Forms.AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
+        m_label.Padding = new Padding(4, 4, 4, 4);
+        m_label.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
         parent.Controls.Add(m_label);
     }
 
@@ -119,10 +113,9 @@ public class MainWindowPlacementWidget
         m_button = new Button();
         m_button.Width = 132;
         m_button.Height = 50;
-        System.Drawing.Point location = new System.Drawing.Point(785, 37);
-        m_button.Location = location;
+        m_button.Location = new System.Drawing.Point(785, 37);
 
-        m_button.Anchor = ((System.Windows.Forms.AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Right))));
+        m_button.Anchor = AnchorStyles.Top | AnchorStyles.Right;
         m_button.Text = "Create";
         m_button.Click += new EventHandler(clicked);
 
@@ -562,7 +555,7 @@ namespace cliext
         	return (_Myoffset); }
         public object        get_node(  )
         	{	// get current object reference
-        	return (object)null; }
+        	return null; }
         public bool        valid(  )
 	        {	// test if iterator valid
 	        ListWrapper _Myptr = _Mycont;
@@ -782,8 +775,7 @@ public partial class MainWindowGeneralElement : MainWindowElementBase
         m_checkBox.TextAlign = System.Drawing.ContentAlignment.TopLeft;
         m_checkBox.CheckAlign = System.Drawing.ContentAlignment.TopLeft;
         m_checkBox.Text = name;
-        System.Drawing.Point location = new System.Drawing.Point(x, y + 10);
-        m_checkBox.Location = location;
+        m_checkBox.Location = new System.Drawing.Point(x, y + 10);
         m_checkBox.Click += new System.EventHandler(AfterSelect);
 
         if (m_available == true)
@@ -799,10 +791,8 @@ public partial class MainWindowGeneralElement : MainWindowElementBase
             m_logo.Width = 150;
             m_logo.Height = 150;
 
-            System.IO.FileStream stream;
-
-            stream = new System.IO.FileStream(imageFile, FileMode.Open, FileAccess.Read);
-            System.Drawing.Image image = (System.Drawing.Image)Image.FromStream(stream);
+            System.IO.FileStream stream = new System.IO.FileStream(imageFile, FileMode.Open, FileAccess.Read);
+            System.Drawing.Image image = Image.FromStream(stream);
 
 
            if (m_available == false)
@@ -815,8 +805,7 @@ public partial class MainWindowGeneralElement : MainWindowElementBase
                 if (System.IO.File.Exists(overlayimg))
                 {
                     Image im = Image.FromStream(new System.IO.FileStream(overlayimg, FileMode.Open, FileAccess.Read));
-                    Point drawingPoint = new Point(0, 0);
-                    g.DrawImage(im, drawingPoint);
+                    g.DrawImage(im, new Point(0, 0));
                     
                 }
             }
@@ -824,8 +813,7 @@ public partial class MainWindowGeneralElement : MainWindowElementBase
             m_logo.Image = (Image)image.Clone();
             stream.Close();
 
-            System.Drawing.Point logo_location = new System.Drawing.Point(x, y - 200);
-            m_logo.Location = logo_location;
+            m_logo.Location = new System.Drawing.Point(x, y - 200);
             m_logo.MouseClick += new System.Windows.Forms.MouseEventHandler(AfterSelectImage);
 
 
@@ -853,8 +841,7 @@ public abstract class MainWindowGeneralPage
         m_page = new System.Windows.Forms.TabPage();
         m_page.Text = name;
         m_page.AutoScroll = true;
-        Color backgroundColor = Color.FromArgb(68, 68, 68);
-        m_page.BackColor = backgroundColor;
+        m_page.BackColor = Color.FromArgb(68, 68, 68);
         m_page.BorderStyle = BorderStyle.FixedSingle;
 
 
@@ -891,14 +878,12 @@ public abstract class MainWindowGeneralPage
 
         m_page.AutoScrollPosition = new System.Drawing.Point(0, 0);
 
-        int i;
         int y = 0;
-        for (i = 0; i < m_elements.Count; i++)
+        for (int i = 0; i < m_elements.Count; i++)
         {
-            MainWindowElementBase e = m_elements[i];
             int a = i % (m_step + 1);
             int x = (m_w + 15) * a + 15;
-            e.Place(x, GetY(y));
+            m_elements[i].Place(x, GetY(y));
             
 
             if (a == m_step)
@@ -922,9 +907,7 @@ public abstract class MainWindowGeneralPage
 
     public int GetY(int y)
     {
-        int result;
-
-        result = ((m_h + 15) * y + m_h + 15);
+        int result = (m_h + 15) * y + m_h + 15;
         if (y != 0)
         {
             result = result + y * 50;
@@ -935,8 +918,7 @@ public abstract class MainWindowGeneralPage
 
     public void SelectOnlyUnique(int unique)
     {
-        int i;
-        for (i = 0; i < m_elements.Count; i++)
+        for (int i = 0; i < m_elements.Count; i++)
         {
             m_elements[i].SelectThisUnique(unique);
         }
@@ -944,8 +926,7 @@ public abstract class MainWindowGeneralPage
 
     public void SelectElement(int unique)
     {
-        int i;
-        for (i = 0; i < m_elements.Count; i++)
+        for (int i = 0; i < m_elements.Count; i++)
         {
             m_elements[i].SelectThisInCase(unique);
         }
@@ -954,14 +935,11 @@ public abstract class MainWindowGeneralPage
     //Find the right object for the character and update the selection
     public void UpdateSelection()
     {
-        int j;
-        int unique;
-        for (j = 0; j < m_elements.Count; j++)
+        for (int j = 0; j < m_elements.Count; j++)
         {
             MainWindowElementBase element = m_elements[j];
-            unique = element.GetUnique();
 
-            if (Module1.isAssetSelected(unique) == true)
+            if (Module1.isAssetSelected(element.GetUnique()) == true)
             {
                 element.SetSelected(true);
             }
@@ -1009,8 +987,7 @@ public partial class MainWindowPosesElement : MainWindowElementBase
         m_checkBox.TextAlign = System.Drawing.ContentAlignment.TopLeft;
         m_checkBox.CheckAlign = System.Drawing.ContentAlignment.TopLeft;
         m_checkBox.Text = name;
-        System.Drawing.Point location = new System.Drawing.Point(0, 0);
-        m_checkBox.Location = location;
+        m_checkBox.Location = new System.Drawing.Point(0, 0);
 
         m_checkBox.Visible = false;
         m_checkBox.Click += new System.EventHandler(AfterSelect);
@@ -1028,10 +1005,8 @@ public partial class MainWindowPosesElement : MainWindowElementBase
             m_logo.Width = 100;
             m_logo.Height = 300;
 
-            System.IO.FileStream stream;
-
-            stream = new System.IO.FileStream(imageFile, FileMode.Open, FileAccess.Read);
-            System.Drawing.Image image = (System.Drawing.Image)Image.FromStream(stream);
+            System.IO.FileStream stream = new System.IO.FileStream(imageFile, FileMode.Open, FileAccess.Read);
+            System.Drawing.Image image = Image.FromStream(stream);
 
             if (m_available == false)
             {
@@ -1043,8 +1018,7 @@ public partial class MainWindowPosesElement : MainWindowElementBase
                 if (System.IO.File.Exists(overlayimg))
                 {
                     Image im = Image.FromStream(new System.IO.FileStream(overlayimg, FileMode.Open, FileAccess.Read));
-                    Point drawingPoint = new Point(0, 0);
-                    g.DrawImage(im, drawingPoint);
+                    g.DrawImage(im, new Point(0, 0));
 
                 }
             }
@@ -1052,8 +1026,7 @@ public partial class MainWindowPosesElement : MainWindowElementBase
             m_logo.Image = (Image)image.Clone();
             stream.Close();
 
-            System.Drawing.Point logo_location = new System.Drawing.Point(x, y - 340);
-            m_logo.Location = logo_location;
+            m_logo.Location = new System.Drawing.Point(x, y - 340);
             m_logo.MouseClick += new System.Windows.Forms.MouseEventHandler(AfterSelectImage);
 
 

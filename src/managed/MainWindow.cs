@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using MaxCustomControls;
-using System.Resources;
-using System.Security.Cryptography;
 
 public partial class MainWindowClass : MaxForm
 {
@@ -24,9 +22,7 @@ public partial class MainWindowClass : MaxForm
     // Update Title.
     public unsafe void UpdateTitle ( )
     {
-        string ss = "ZALLANIA Manager 1.0 - ";
-        ss += new string( Module1.getActiveRepositoryPath() );
-        Text = ss;
+        Text = "ZALLANIA Manager 1.0 - " + new string( Module1.getActiveRepositoryPath() );
     }
                                       
 

@@ -14,11 +14,10 @@ public class MainWindowClothPreview
 
     public void Place(int x, int y)
     {
-        var c = m_preview;
-        if (c is not null)
+        if (m_preview is not null)
         {
-            c.Visible = true;
-            c.Location = new Point ( x, y );
+            m_preview.Visible = true;
+            m_preview.Location = new Point ( x, y );
         }
     }
 

@@ -58,16 +58,10 @@ public partial class MainWindowGeneralSelector
                 m_pages.Add ( poseTab );
             }
 
-            var page = m_control.TabPages[ 0 ];
-
-            if ( m_control.TabPages.Count > 1 )
+            while ( m_control.TabPages.Count > 1 )
             {
-                do
-                {
-                    m_control.TabPages.RemoveAt( 1 );
-                } while ( m_control.TabPages.Count > 1 );
+                m_control.TabPages.RemoveAt( 1 );
             }
-                
 
             // Rebuild.
             var character = Module1.getCharacter ( Module1.getCharacterUnique ( ) );
