@@ -63,12 +63,12 @@ namespace msclr.interop
 
         private void FreePointer ( )
         {
-            Module1.freeNativeMemory ( (void*)_ptr );
+            Module1.freeNativeMemory ( _ptr );
         }
 
         private void FinalizePointer ( )
         {
-            Module1.freeNativeMemory ( (void*)_ptr );
+            Module1.freeNativeMemory ( _ptr );
         }
 
         [HandleProcessCorruptedStateExceptions]

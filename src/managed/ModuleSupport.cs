@@ -69,13 +69,7 @@ namespace CrtImplementationDetails
         {
             string inner = InnerException != null ? InnerException.ToString ( ) : string.Empty;
             string nested = NestedException != null ? NestedException.ToString ( ) : string.Empty;
-
-            object[] args = new object[ 4 ];
-            args[ 0 ] = GetType ( );
-            args[ 1 ] = Message ?? string.Empty;
-            args[ 2 ] = inner ?? string.Empty;
-            args[ 3 ] = nested ?? string.Empty;
-            return string.Format ( formatString, args );
+            return string.Format ( formatString, GetType ( ), Message ?? string.Empty, inner ?? string.Empty, nested ?? string.Empty );
         }
 
         [SecurityCritical]
