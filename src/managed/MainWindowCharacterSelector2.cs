@@ -21,7 +21,7 @@ public partial class MainWindowCharacterSelector2
         m_treeView.BackColor = Color.FromArgb(68,68,68);
         m_treeView.ForeColor = Color.White;
         m_treeView.Anchor = ( AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left );
-        m_treeView.AfterSelect += new TreeViewEventHandler( AterSelect  );
+        m_treeView.AfterSelect += new TreeViewEventHandler( AfterSelect  );
         m_treeView.Click += new EventHandler ( OnClick );
         parent.Controls.Add ( m_treeView );
         

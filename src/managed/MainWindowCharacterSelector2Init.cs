@@ -22,7 +22,7 @@ public partial class MainWindowCharacterSelector2
     }
 
     // Selected a Node.
-    private void AterSelect ( Object sender, TreeViewEventArgs e )
+    private void AfterSelect ( Object sender, TreeViewEventArgs e )
     {
         MainWindowClass.window.UpdateCharacterSelectionFromGUI ( );
     }
